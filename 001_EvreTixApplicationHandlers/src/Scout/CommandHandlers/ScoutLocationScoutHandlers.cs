@@ -1,0 +1,112 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Threading;
+using System.Threading.Tasks;
+using MediatR;
+using EvreTix.Application.Commands;
+using EvreTix.Application.Commands.Scout;
+using EvreTix.Application.Commands.Scout.LocationScout;
+using EvreTix.Application.Mapper;
+using EvreTix.Application.Responses;
+using EvreTix.Core.Entities;
+using EvreTix.Core.Repositories;
+
+namespace EvreTix.Application.Handlers.Scout.CommandHandlers
+{
+    public class DeleteLocationScoutHandler  : IRequestHandler<DeleteLocationScoutCommand, CommandResponse>
+    {
+        private readonly ILocationScoutRepository _locationScoutRepository;
+
+        public DeleteLocationScoutHandler(ILocationScoutRepository locationScoutRepository)
+        {
+            _locationScoutRepository = locationScoutRepository;
+        }
+        public async Task<CommandResponse> Handle(DeleteLocationScoutCommand request, CancellationToken cancellationToken)
+        {
+            var scout = (await _locationScoutRepository.GetByIdAsync(request.Id));
+            if(scout.ScoutId  == request.ScoutId)
+            {
+                await _locationScoutRepository.DeleteAsync(scout);
+                return new Success() {Success = true, Message = "" };
+            }
+
+             return new NoAcess();
+
+
+        }
+    }
+
+    public class GetAllLocationScoutHandler : IRequestHandler<GetLocationScoutCommand, List<LocationScoutResponse>>
+    {
+        private readonly ILocationScoutRepository _locationScoutRepository;
+
+        public GetAllLocationScoutHandler(ILocationScoutRepository locationScoutRepository)
+        {
+            _locationScoutRepository = locationScoutRepository;
+        }
+        public async Task<List<LocationScoutResponse>> Handle(GetLocationScoutCommand request, CancellationToken cancellationToken)
+        {
+            var entities = (await _locationScoutRepository.GetByScoutId(request.ScoutId)).Select(p =>
+            {
+              
+                return LocationScoutMapper.Mapper.Map<LocationScoutResponse>(p);
+            }).ToList();
+
+            return entities;
+           
+        }
+    }
+
+    public class RegisterLocationScoutHandler : IRequestHandler<AddLocationScoutCommand, CommandResponse>
+    {
+        private readonly ILocationScoutRepository _locationScoutRepository;
+
+        public RegisterLocationScoutHandler(ILocationScoutRepository locationScoutRepository)
+        {
+            _locationScoutRepository = locationScoutRepository;
+        }
+
+       
+
+        public async Task<CommandResponse> Handle(AddLocationScoutCommand request, CancellationToken cancellationToken)
+        {
+
+           var scoutEntity = new Core.Entities.LocationScout()
+            {
+                Lat = request.Lat,
+                Long = request.Long,
+                Radius = request.Radius,
+                ScoutId = request.ScoutId,
+                Title = request.Title,
+                Active = request.Active,
+                Amount = request.Amount,
+
+            };
+
+            Core.Entities.LocationScout scoutResult = null;
+           if(!request.Id.HasValue)
+            {
+              scoutResult = await _locationScoutRepository.AddAsync(scoutEntity);
+            }
+           else
+            {
+                var existing = await _locationScoutRepository.GetByIdAsync(request.Id.Value);
+                if (existing == null || existing.ScoutId != request.ScoutId)
+                {
+                    return new NoAcess();
+                }
+
+                existing.Lat = scoutEntity.Lat;
+                existing.Long = scoutEntity.Long;
+                existing.Radius = scoutEntity.Radius;
+                existing.Title = scoutEntity.Title;
+                existing.Active = scoutEntity.Active;
+                existing.Amount = scoutEntity.Amount;
+               await _locationScoutRepository.UpdateAsync(existing);
+            }
+
+            return new Success() { Data = scoutResult};
+        }
+    }
+}

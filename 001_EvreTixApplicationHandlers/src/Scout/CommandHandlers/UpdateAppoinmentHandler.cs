@@ -1,0 +1,33 @@
+using MediatR;
+using EvreTix.Application.Commands.Appointment;
+using EvreTix.Application.Responses;
+using EvreTix.Core.Repositories;
+
+namespace EvreTix.Application.Handlers.Scout.CommandHandlers
+{
+    public class UpdateAppoinmentHandler : IRequestHandler<UpdateAppointmentCommand, CommandResponse>
+    {
+        private readonly IAppointmentRepository _appointmentRepository;
+
+        public UpdateAppoinmentHandler(IAppointmentRepository appointmentRepository)
+        {
+            _appointmentRepository = appointmentRepository;
+        }
+        public async Task<CommandResponse> Handle(UpdateAppointmentCommand request, CancellationToken cancellationToken)
+        {
+
+            var response = await _appointmentRepository.GetByIdAsync(request.Id);
+            if (request.Status == 5 && response.Status==1)
+            {
+                request.Status = 3;
+            }
+            response.Status = request.Status;
+            await _appointmentRepository.UpdateAsync(response);
+            return new Success()
+            {
+                Success = true,
+                Data = response
+            };
+        }
+    }
+}
