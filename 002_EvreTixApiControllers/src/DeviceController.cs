@@ -1,5 +1,4 @@
 using System.Security.Claims;
-using Jalbenex.Src.Common;
 using MediatR;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Builder;

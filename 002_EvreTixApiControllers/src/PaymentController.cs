@@ -1,6 +1,5 @@
 using System.Security.Claims;
 using System.Threading.Tasks;
-using Jalbenex.Src.Common;
 using MediatR;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Builder;
@@ -17,10 +16,8 @@ using EvreTix.Application.Commands.Scout;
 using EvreTix.Application.Model;
 using EvreTix.Application.Queries;
 using EvreTix.Application.Responses;
-using EvreTix.Application.Responses.TokenResponse;
 using EvreTix.Application.Scouts.Command.LocationScout;
 using EvreTix.Core.Entities;
-using EvreTix.Core.Entities.EvreTix.Core.Entities;
 using EvreTix.Core.Enums;
 using EvreTix.Payment;
 using System;

@@ -2,10 +2,8 @@ using EvreTix.Application.Commands;
 using EvreTix.Application.Commands.Player;
 using EvreTix.Application.Queries;
 using EvreTix.Application.Responses;
-using EvreTix.Application.Responses.TokenResponse;
 using EvreTix.Core.Entities;
 using EvreTix.Core.Enums;
-using EvreTix.Applicatilon.Responses;
 using MediatR;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Builder;
@@ -20,7 +18,6 @@ using System.Linq;
 using System.Security.Claims;
 using System.Text;
 using System.Threading.Tasks;
-using static EvreTix.Core.Constant;
 
 namespace EvreTix.Api.Controllers
 {

@@ -38,7 +38,7 @@ namespace EvreTix.Api.Controllers.Player
         [EnableCors("AllowOrigin")]
         public async Task<ActionResult> GetMatchScout([FromRoute] int id)
         {
-            var Element = await _mediator.Send(new GetMatchPlayerCommand
+            var Element = await _mediator.Send(new GetAppointmentCommand
             {
                 PlayerId = rPlayerId,
                 Id = id
@@ -117,7 +117,7 @@ namespace EvreTix.Api.Controllers.Player
         [EnableCors("AllowOrigin")]
         public async Task<ActionResult> GetAllInProgress()
         {
-            var model = await _mediator.Send(new GetAllInProgressPlayerAppointmentCommand()
+            var model = await _mediator.Send(new GetAllInProgressAppointmentCommand()
             {
                 PlayerId = rPlayerId,
             });
@@ -365,8 +365,8 @@ namespace EvreTix.Api.Controllers.Player
             {
                 var model = (EvreTix.Core.Entities.Appointment)result.Data;
                 await SendMessageToScout(model.ScoutId, PushNotificationType.Cancel);
-                await DeleteScoutScadule(model.ScoutId,Id,PushNotificationType.AppointmentAfterDay,model.StartDateAndTime());
-                await DeleteScadule(rPersonId,Id,PushNotificationType.AppointmentAfterDay,model.StartDateAndTime());
+                await DeleteScoutScadule(model.ScoutId,Id,PushNotificationType.AppointmentReminder24,model.StartDateAndTime());
+                await DeleteScadule(rPersonId,Id,PushNotificationType.AppointmentReminder24,model.StartDateAndTime());
 
             }
             return Ok(result);

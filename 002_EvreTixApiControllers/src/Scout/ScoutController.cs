@@ -7,14 +7,9 @@ using EvreTix.Application.Commands.Scout.Report;
 using EvreTix.Application.Commands.Authenticate;
 using Quartz;
 using System.Threading.Tasks;
-using EvreTix.Application.Ultils;
 using Microsoft.Extensions.Configuration;
 using Microsoft.EntityFrameworkCore.Metadata.Internal;
-using EvreTix.Application.Ultils.Event;
-using FirebaseAdmin.Auth;
-using EvreTix.Application.Ultils.NotifyEvent;
 using Microsoft.AspNetCore.Cors;
-using EvreTix.Application.Exceptions;
 
 
 

@@ -8,13 +8,9 @@ using EvreTix.Application.Commands.Authenticate;
 using Quartz;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using EvreTix.Application.Ultils;
 using Microsoft.Extensions.Configuration;
 using Microsoft.EntityFrameworkCore.Metadata.Internal;
-using EvreTix.Application.Ultils.Event;
-using EvreTix.Application.Ultils.NotifyEvent;
 using Microsoft.AspNetCore.Cors;
-using EvreTix.Application.Exceptions;
 using EvreTix.FcmPusher;
 using EvreTix.Application.Model;
 

@@ -67,6 +67,7 @@ namespace EvreTix.Application.Handlers.Scout.CommandHandlers
                 return new Success()
                 {
                     Success = true,
+                    Id = response.Id,
                     Data = response
                 };
         }

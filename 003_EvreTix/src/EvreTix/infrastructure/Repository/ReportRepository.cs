@@ -60,11 +60,11 @@ namespace EvreTix.infrastructure.Repository
         {
             // Page is 1-based: page 3 with size 20 skips 40 rows. Page 0 gives a negative skip.
             int skip = (pagedQuery.Page - 1) * pagedQuery.Size;
-            // Skip and Take run with no OrderBy, so the row order between pages is whatever the
-            // database returns and pages may overlap or miss rows.
+            // Rows are ordered by Id before Skip and Take, so pages neither overlap nor miss rows.
             return await _dbContext.Report.Include(p => p.Appointment)
                 .ThenInclude(p => p.Player)
                 .Where(expression)
+                .OrderBy(p => p.Id)
                 .Skip(skip).Take(pagedQuery.Size)
                 .Include(p => p.Appointment)
                 .ThenInclude(p => p.LocationScout)

@@ -34,11 +34,12 @@ namespace EvreTix.infrastructure.Repository
 
         public async Task<IEnumerable<ScoutEntity>> GetScouts(Expression<Func<ScoutEntity, bool>> expression, PagedQueryRequest pagedQuery)
         {
-            // 1-based paging: page 2 with size 10 skips 10 rows. No OrderBy precedes Skip, so page
-            // contents depend on database order.
+            // 1-based paging: page 2 with size 10 skips 10 rows. Rows are ordered by Id before Skip,
+            // so pages neither overlap nor miss rows.
             int skip = (pagedQuery.Page - 1) * pagedQuery.Size;
             return await _dbContext.Scout
                  .Where(expression)
+                  .OrderBy(p => p.Id)
                   .Skip(skip).Take(pagedQuery.Size)
                   .Include(p=>p.ClubConnections)
                  .Include(p=>p.Person)

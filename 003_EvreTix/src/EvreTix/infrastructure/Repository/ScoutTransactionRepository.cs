@@ -21,10 +21,11 @@ namespace EvreTix.infrastructure.Repository
 
         public async Task<IEnumerable<ScoutTransaction>> GetScoutTransaction(PagedQueryRequest pagingParam, Expression<Func<ScoutTransaction, bool>> expression)
         {
-            // 1-based page: page 1 skips nothing. Paging is applied after the filter and before
-            // includes, without an ordering, so page boundaries follow database order.
+            // 1-based page: page 1 skips nothing. Paging is applied after the filter and an ordering
+            // by Id, before includes, so pages neither overlap nor miss rows.
             int skip = (pagingParam.Page - 1) * pagingParam.Size;
             var result = await _dbContext.ScoutTransaction.Where(expression)
+                .OrderBy(p => p.Id)
                 .Skip(skip).Take(pagingParam.Size)
                 .Include(p => p.Appointment)
                 .ThenInclude(p => p.LocationScout)

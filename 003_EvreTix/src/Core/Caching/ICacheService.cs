@@ -1,0 +1,11 @@
+namespace EvreTix.Core.Caching
+{
+    public enum CacheTech
+    {
+        Memory,
+    }
+
+    public interface ICacheService
+    {
+    }
+}
