@@ -30,8 +30,17 @@ namespace EvreTix.infrastructure.Repository
 
         public async Task<T> AddAsync(T entity)
         {
-            _dbContext.Set<T>().Add(entity);
-            await _dbContext.SaveChangesAsync();
+            var entry = _dbContext.Set<T>().Add(entity);
+            try
+            {
+                await _dbContext.SaveChangesAsync();
+            }
+            catch
+            {
+                // A failed add leaves the context clean for what the request does next.
+                entry.State = EntityState.Detached;
+                throw;
+            }
             return entity;
         }
 
