@@ -5,7 +5,9 @@ using EvreTix.Core.Entities;
 using infrastructure.Data;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using Quartz;
 
 namespace EvreTix.Tests;
 
@@ -85,6 +87,34 @@ public class ApiFactory : WebApplicationFactory<Program>
         };
         Db(db => db.Appointment.Add(appointment));
         return appointment.Id;
+    }
+
+    /// <summary>
+    /// A device for the user, so that pushes and reminders have somewhere to go.
+    /// </summary>
+    public static Task<JsonNode> AddDevice(User user)
+    {
+        return Send(user.Client, HttpMethod.Post, "api/Device", new { DeviceId = Guid.NewGuid().ToString("N"), FcmToken = "fcm-" + user.Phone });
+    }
+
+    /// <summary>
+    /// A client of the PayPal and push stand-in that the settings name.
+    /// </summary>
+    public HttpClient StandIn() => new HttpClient { BaseAddress = new Uri(Services.GetRequiredService<IConfiguration>()["PayPal:BaseUrl"]) };
+
+    /// <summary>
+    /// Whether the appointment's reminder is scheduled for the person, waiting up to two seconds for
+    /// the expected answer: the controllers schedule in the background.
+    /// </summary>
+    public async Task<bool> ReminderScheduled(Guid personId, long appointmentId, bool expected = true)
+    {
+        var key = new JobKey($"AppointmentReminder24-{personId}-{appointmentId}", "AppointmentReminder24");
+        var scheduler = Services.GetRequiredService<IScheduler>();
+        for (var i = 0; i < 20 && await scheduler.CheckExists(key) != expected; i++)
+        {
+            await Task.Delay(100);
+        }
+        return await scheduler.CheckExists(key);
     }
 
     public static async Task<JsonNode> Json(HttpResponseMessage response)
