@@ -8,7 +8,7 @@ cd "$(dirname "$0")/.."
 mkdir -p logs
 
 missing=()
-command -v mariadbd >/dev/null || missing+=(mariadb-server)
+dpkg -s mariadb-server >/dev/null 2>&1 || missing+=(mariadb-server)
 /usr/bin/python3 -c "import aiosmtpd" 2>/dev/null || missing+=(python3-aiosmtpd)
 if [ ${#missing[@]} -gt 0 ]; then
   apt-get update -qq
@@ -27,7 +27,7 @@ SQL
 
 port_open() { (exec 3<>"/dev/tcp/127.0.0.1/$1") 2>/dev/null; }
 port_open 2525 || nohup /usr/bin/python3 -u -m aiosmtpd -n -l 127.0.0.1:2525 >>logs/mail.log 2>&1 &
-port_open 5050 || nohup python3 -u stubs/standin_server.py 5050 >>logs/stubs.log 2>&1 &
+port_open 5050 || nohup /usr/bin/python3 -u stubs/standin_server.py 5050 >>logs/stubs.log 2>&1 &
 for port in 2525 5050; do
   for _ in $(seq 30); do port_open $port && break; sleep 0.2; done
 done

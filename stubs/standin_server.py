@@ -6,7 +6,7 @@ It is not PayPal and not the push service: a small local server that plays both.
   "APPROVED" once the order was approved, else "CREATED" (unpaid).
 - POST /test/orders/{id}/approve: approves an order, as a payer would. Only tests call it.
 - POST /fcm/send: the push service; prints each push it gets and answers success.
-State is kept in memory. Usage: python3 stubs/standin_server.py [port]
+State is kept in memory. Usage: /usr/bin/python3 stubs/standin_server.py [port]
 """
 import base64
 import json

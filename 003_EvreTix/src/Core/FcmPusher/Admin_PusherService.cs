@@ -5,12 +5,10 @@ using Jalbenex.FcmPusher.Model;
 namespace Jalbenex.FcmPusher.Model
 {
     /// <summary>
-    /// The push server's answer to one message.
+    /// The push server's answer to one message; no caller reads its fields yet.
     /// </summary>
     public class PushNotificationResponse
     {
-        public int success { get; set; }
-        public int failure { get; set; }
     }
 }
 

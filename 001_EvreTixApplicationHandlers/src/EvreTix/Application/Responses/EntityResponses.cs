@@ -3,9 +3,6 @@ namespace EvreTix.Application.Responses
     public class PersonResponse
     {
         public Guid? Id { get; set; }
-        public string FirstName { get; set; }
-        public string LastName { get; set; }
-        public string Phone { get; set; }
     }
 
     public class PlayerResponse
