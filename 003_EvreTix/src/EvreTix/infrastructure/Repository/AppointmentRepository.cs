@@ -17,19 +17,24 @@ namespace EvreTix.infrastructure.Repository
         {
         }
 
-        public async Task<IEnumerable<Appointment>> GetByPlayerIdAsync(Expression<Func<Appointment, bool>> predicate)
+        public Task<IEnumerable<Appointment>> GetByPlayerIdAsync(Expression<Func<Appointment, bool>> predicate)
         {
-            return await _dbContext.Appointment.Include(p => p.LocationScout).Where(predicate).ToListAsync();
+            return GetWithLocation(predicate);
         }
 
         public Task<IEnumerable<Appointment>> GetByScoutAsync(Expression<Func<Appointment, bool>> predicate)
         {
-            return GetByPlayerIdAsync(predicate);
+            return GetWithLocation(predicate);
         }
 
         public Task<IEnumerable<Appointment>> GetByScoutIdAsync(long scoutId)
         {
-            return GetByPlayerIdAsync(p => p.ScoutId == scoutId);
+            return GetWithLocation(p => p.ScoutId == scoutId);
+        }
+
+        private async Task<IEnumerable<Appointment>> GetWithLocation(Expression<Func<Appointment, bool>> predicate)
+        {
+            return await _dbContext.Appointment.Include(p => p.LocationScout).Where(predicate).ToListAsync();
         }
     }
 }
