@@ -12,6 +12,7 @@ public class AccountTests(ApiFactory api)
         foreach (var kind in new[] { "Scout", "Player" })
         {
             var user = await api.Register(kind);
+            Assert.NotEqual(Password, api.Db(db => db.Person.Single(p => p.Phone == user.Phone)).Password);
             var login = await Send(anonymous, HttpMethod.Post, "api/User/Login", new { PhoneNumber = user.Phone, Password });
             Assert.Equal(kind, login["registerType"].ToString());
             var client = api.CreateClient();

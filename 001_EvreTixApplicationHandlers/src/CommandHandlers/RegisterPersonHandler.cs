@@ -1,4 +1,5 @@
 using MediatR;
+using Microsoft.AspNetCore.Identity;
 using EvreTix.Application.Commands;
 using EvreTix.Application.Mapper;
 using EvreTix.Application.Responses;
@@ -28,7 +29,7 @@ namespace EvreTix.Application.Handlers.CommandHandlers
                     FirstName = request.FirstName,
                     LastName = request.LastName,
                     Phone = request.PhoneNumber,
-                    Password = request.Password,
+                    Password = new PasswordHasher<Person>().HashPassword(null, request.Password),
                 };
                 await _personRepository.AddAsync(person);
                 return PersonMapper.Mapper.Map<PersonResponse>(person);

@@ -1,6 +1,8 @@
 using MediatR;
+using Microsoft.AspNetCore.Identity;
 using EvreTix.Application.Commands;
 using EvreTix.Application.Responses;
+using EvreTix.Core.Entities;
 using EvreTix.Core.Repositories;
 
 namespace EvreTix.Application.Handlers.QueryHandlers
@@ -24,7 +26,7 @@ namespace EvreTix.Application.Handlers.QueryHandlers
                     Message="Please Register!"
                 };
             }
-            if(Person.Password == request.Password)
+            if(new PasswordHasher<Person>().VerifyHashedPassword(Person, Person.Password, request.Password) != PasswordVerificationResult.Failed)
             {
                 return new CommandResponse()
                 {

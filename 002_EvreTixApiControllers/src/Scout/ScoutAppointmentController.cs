@@ -48,7 +48,7 @@ namespace EvreTix.Api.Controllers.Scout
         public async Task<ActionResult> MatchStart([FromQuery] int Id)
         {
             var app = await _mediator.Send(new GetMatchScoutCommand { Id = Id});
-            if(app.Status == (int)AppointmentStatus.WaitingToBeCompleted)
+            if(app?.Status == (int)AppointmentStatus.WaitingToBeCompleted)
             {
                 var payment =await _mediator.Send(new GetPaymentByAppointmentCommand() { AppointmentId=Id });
                 await _mediator.Send(new CreateScoutTransactionScoutCommand() { AppointmentId = Id ,ScoutId=rScoutId,PaymentId=payment.Id});

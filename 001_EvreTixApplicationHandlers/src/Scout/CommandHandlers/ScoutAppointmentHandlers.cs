@@ -107,6 +107,10 @@ namespace EvreTix.Application.Handlers.Scout.CommandHandlers
         public async Task<AppointmentReponse> Handle(GetMatchScoutCommand request, CancellationToken cancellationToken)
         {
             var entity = (await _appointmentRepository.GetByIdAsync(request.Id));
+            if (entity is null)
+            {
+                return null;
+            }
 
             if(entity.EndDateAndTime() >= DateTime.Now && entity.StartDateAndTime() <= DateTime.Now && entity.Status == 2)
             {

@@ -25,7 +25,7 @@ namespace EvreTix.Application.Handlers.Scout.CommandHandlers
         public async Task<CommandResponse> Handle(DeleteLocationScoutCommand request, CancellationToken cancellationToken)
         {
             var scout = (await _locationScoutRepository.GetByIdAsync(request.Id));
-            if(scout.ScoutId  == request.ScoutId)
+            if(scout?.ScoutId  == request.ScoutId)
             {
                 await _locationScoutRepository.DeleteAsync(scout);
                 return new Success() {Success = true, Message = "" };
@@ -104,6 +104,7 @@ namespace EvreTix.Application.Handlers.Scout.CommandHandlers
                 existing.Active = scoutEntity.Active;
                 existing.Amount = scoutEntity.Amount;
                await _locationScoutRepository.UpdateAsync(existing);
+               scoutResult = existing;
             }
 
             return new Success() { Data = scoutResult};

@@ -17,6 +17,10 @@ namespace EvreTix.Application.Handlers.Scout.CommandHandlers
         {
 
             var response = await _appointmentRepository.GetByIdAsync(request.Id);
+            if (response is null)
+            {
+                return new NoAcess();
+            }
             if (request.Status == 5 && response.Status==1)
             {
                 request.Status = 3;
