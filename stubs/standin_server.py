@@ -2,14 +2,16 @@
 
 It is not PayPal and not the push service: a small local server that plays both.
 - PayPal orders API: POST /v1/oauth2/token (basic auth) gives a bearer token; POST /v2/checkout/orders
-  makes an order whose links end with its approve link; POST /v2/checkout/orders/{id}/capture answers
-  "APPROVED" once the order was approved, else "CREATED" (unpaid).
+  makes an order whose links end with its approve link, and refuses an amount that is not a plain
+  number with at most two decimals; POST /v2/checkout/orders/{id}/capture answers "COMPLETED" once the
+  order was approved, else "CREATED" (unpaid).
 - POST /test/orders/{id}/approve: approves an order, as a payer would. Only tests call it.
 - POST /fcm/send: the push service; prints each push it gets and answers success.
 State is kept in memory. Usage: /usr/bin/python3 stubs/standin_server.py [port]
 """
 import base64
 import json
+import re
 import sys
 import uuid
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
@@ -56,6 +58,8 @@ class Handler(BaseHTTPRequestHandler):
                 return self.answer(401, {"name": "AUTHENTICATION_FAILURE"})
             if len(parts) == 3:
                 request = json.loads(body)
+                if not all(re.fullmatch(r"\d+(\.\d{1,2})?", unit["amount"]["value"]) for unit in request["purchase_units"]):
+                    return self.answer(422, {"name": "UNPROCESSABLE_ENTITY", "details": [{"issue": "DECIMAL_PRECISION"}]})
                 order_id = uuid.uuid4().hex[:17].upper()
                 context = request.get("application_context", {})
                 orders[order_id] = {"approved": False, "units": request["purchase_units"]}
@@ -68,7 +72,7 @@ class Handler(BaseHTTPRequestHandler):
                 print(f"order {order_id} created: {json.dumps(request['purchase_units'])}", flush=True)
                 return self.answer(201, {"id": order_id, "status": "CREATED", "links": links})
             if len(parts) == 5 and parts[4] == "capture" and parts[3] in orders:
-                status = "APPROVED" if orders[parts[3]]["approved"] else "CREATED"
+                status = "COMPLETED" if orders[parts[3]]["approved"] else "CREATED"
                 print(f"order {parts[3]} captured: {status}", flush=True)
                 return self.answer(200, {"id": parts[3], "status": status})
             return self.answer(404, {"name": "RESOURCE_NOT_FOUND"})

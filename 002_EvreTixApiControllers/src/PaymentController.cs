@@ -12,6 +12,7 @@ using EvreTix.Application;
 using EvreTix.Application.Commands;
 using EvreTix.Application.Commands.Appointment;
 using EvreTix.Application.Commands.Payment;
+using EvreTix.Application.Commands.Player;
 using EvreTix.Application.Commands.Scout;
 using EvreTix.Application.Model;
 using EvreTix.Application.Queries;
@@ -46,6 +47,12 @@ namespace EvreTix.Api.Controllers
         [EnableCors("AllowOrigin")]
         public async Task<ActionResult> Cancel([FromQuery] string token)
         {
+            var input = await _mediator.Send(new GetAppointmentTempCommand() { Token = token });
+            if (input?.Status == (int)AppoinmentStatus.Waiting && input.Wallet > 0)
+            {
+                var player = await _mediator.Send(new GetPlayerCommand() { PlayerId = input.PlayerId });
+                await _mediator.Send(new UpdatePlayerWalletCommand() { PlayerId = input.PlayerId, NewAmount = player.Wallet.GetValueOrDefault() + input.Wallet });
+            }
             await _mediator.Send(new UpdateAppointmentTempCommand()
             {
                 Token = token,
@@ -96,7 +103,7 @@ namespace EvreTix.Api.Controllers
 
             var captureResponse = await _paypalClient.CaptureOrder(token);
 
-            bool isSuccess = captureResponse.status == "APPROVED";
+            bool isSuccess = captureResponse.status == "COMPLETED";
 
             if (!isSuccess)
             {
@@ -133,19 +140,19 @@ namespace EvreTix.Api.Controllers
             if (response.IsSuccess())
             {
                 await new NotificationAppHandler(_mediator).SendMessageToScout(input.ScoutId, PushNotificationType.addAppointment, "");
+                var updatePaymentRes = await _mediator.Send(new UpdatePaymentCommand()
+                {
+                    Token = token,
+                    Status = PaymentStatus.Success,
+                    AppointmentId = (long)response.Id
+                });
             }
-            var updatePaymentRes = await _mediator.Send(new UpdatePaymentCommand()
-            {
-                Token = token,
-                Status = PaymentStatus.Success,
-                AppointmentId = (long)response.Id
-            });
 
             return new ContentResult
             {
                 ContentType = "text/html",
                 StatusCode = 200,
-                Content = viewCheck(isSuccess),
+                Content = viewCheck(response.IsSuccess()),
             };
         }
 

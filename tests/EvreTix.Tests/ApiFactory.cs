@@ -104,7 +104,7 @@ public class ApiFactory : WebApplicationFactory<Program>
 
     /// <summary>
     /// Whether the appointment's reminder is scheduled for the person, waiting up to two seconds for
-    /// the expected answer: the controllers schedule in the background.
+    /// the expected answer.
     /// </summary>
     public async Task<bool> ReminderScheduled(Guid personId, long appointmentId, bool expected = true)
     {

@@ -44,7 +44,8 @@ public class BookingTests(ApiFactory api)
     [Fact]
     public async Task Booking_PaidWithPayPal_IsMadeOnlyOnceThePayerApprovedTheOrder()
     {
-        var (scout, player, location) = await Setup(wallet: 20);
+        // 50 - 33.3 is 16.700000000000003 as a double; PayPal takes two decimals at most.
+        var (scout, player, location) = await Setup(wallet: 33.3);
         var answer = await Send(player.Client, HttpMethod.Post, "api/PlayerAppointment", Booking(scout.Id, location, Day, 90, true));
         Assert.Equal("approve", answer["data"]["rel"].ToString());
         var token = api.Db(db => db.AppointmentTemp.Single(p => p.PlayerId == player.Id)).Token;
@@ -66,15 +67,30 @@ public class BookingTests(ApiFactory api)
     }
 
     [Fact]
-    public async Task PaymentCancel_CancelsTheHeldBookingAndItsPayment()
+    public async Task PaymentCancel_CancelsTheHeldBookingAndItsPayment_AndGivesBackTheWallet()
     {
-        var (scout, player, location) = await Setup(wallet: null);
-        await Send(player.Client, HttpMethod.Post, "api/PlayerAppointment", Booking(scout.Id, location, Day, 90, false));
+        var (scout, player, location) = await Setup(wallet: 20);
+        await Send(player.Client, HttpMethod.Post, "api/PlayerAppointment", Booking(scout.Id, location, Day, 90, true));
         var token = api.Db(db => db.AppointmentTemp.Single(p => p.PlayerId == player.Id)).Token;
+        Assert.Equal(0, Wallet(player));
 
         Assert.Contains("Payment Failed!", await api.CreateClient().GetStringAsync($"api/Payment/Cancel?token={token}"));
         Assert.Equal((int)AppoinmentTempStatus.Canceled, api.Db(db => db.AppointmentTemp.Single(p => p.Token == token)).Status);
         Assert.Equal(PaymentStatus.Canceled, api.Db(db => db.Payment.Single(p => p.Token == token)).Status);
+        Assert.Equal(20, Wallet(player));
+    }
+
+    [Fact]
+    public async Task PaymentAccept_OfABookingThatCanNoLongerBeMade_ShowsTheFailurePage()
+    {
+        var (scout, player, location) = await Setup(wallet: null);
+        await Send(player.Client, HttpMethod.Post, "api/PlayerAppointment", Booking(scout.Id, location, Day, 90, false));
+        var token = api.Db(db => db.AppointmentTemp.Single(p => p.PlayerId == player.Id)).Token;
+        api.Db(db => db.AppointmentTemp.Single(p => p.Token == token).Time = DateTime.Today.AddDays(-1));
+        (await api.StandIn().PostAsync($"test/orders/{token}/approve", null)).EnsureSuccessStatusCode();
+
+        Assert.Contains("Payment Failed!", await api.CreateClient().GetStringAsync($"api/Payment/Accept?token={token}"));
+        Assert.Equal((PaymentStatus)0, api.Db(db => db.Payment.Single(p => p.Token == token)).Status);
     }
 
     [Fact]
@@ -103,6 +119,8 @@ public class BookingTests(ApiFactory api)
         var (scout, player, location) = await Setup(wallet: null);
         await AddDevice(player);
         var id = api.AddAppointment(scout.Id, player.Id, location, 1, Day);
+        var other = await api.Register("Player");
+        Assert.False((bool)(await Send(other.Client, HttpMethod.Put, $"api/PlayerAppointment/CancelAppointment?Id={id}"))["success"]);
         await Send(scout.Client, HttpMethod.Put, $"api/ScoutAppointment/AcceptAppointment?Id={id}");
         Assert.True(await api.ReminderScheduled(player.PersonId, id));
         Assert.True(await api.ReminderScheduled(scout.PersonId, id));

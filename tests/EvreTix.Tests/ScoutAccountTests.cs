@@ -35,6 +35,8 @@ public class ScoutAccountTests(ApiFactory api)
         Assert.Contains($"FileContent/{scout.PersonId}", path);
         Assert.Equal("signed letter", File.ReadAllText(path));
 
+        var other = await api.Register("Scout");
+        Assert.False((bool)(await Send(other.Client, HttpMethod.Delete, $"api/ClubConnection/{added["id"]}"))["success"]);
         Assert.True((bool)(await Send(scout.Client, HttpMethod.Delete, $"api/ClubConnection/{added["id"]}"))["success"]);
         Assert.Empty((await Get(scout.Client, "api/ClubConnection")).AsArray());
         Assert.False(File.Exists(path));

@@ -13,6 +13,9 @@ public class ScoutFlowTests(ApiFactory api)
     /// </summary>
     private static DateTime Running => DateTime.Now.AddMinutes(-5);
 
+    private async Task<bool> Succeeds(User scout, string action, long id) =>
+        (bool)(await Send(scout.Client, HttpMethod.Put, $"api/ScoutAppointment/{action}?Id={id}"))["success"];
+
     private async Task<(User Scout, User Player, long Location)> Setup()
     {
         var scout = await api.Register("Scout");
@@ -34,6 +37,8 @@ public class ScoutFlowTests(ApiFactory api)
     {
         var (scout, player, location) = await Setup();
         var id = api.AddAppointment(scout.Id, player.Id, location, 1, Future);
+        Assert.False(await Succeeds(await api.Register("Scout"), "AcceptAppointment", id));
+        Assert.Equal(1, api.Db(db => db.Appointment.Find(id)).Status);
 
         var answer = await Send(scout.Client, HttpMethod.Put, $"api/ScoutAppointment/AcceptAppointment?Id={id}");
         Assert.Equal(2, (int)answer["data"]["status"]);
@@ -50,6 +55,7 @@ public class ScoutFlowTests(ApiFactory api)
 
         var approved = api.AddAppointment(scout.Id, player.Id, location, 1, Future);
         await Send(scout.Client, HttpMethod.Put, $"api/ScoutAppointment/AcceptAppointment?Id={approved}");
+        Assert.False(await Succeeds(await api.Register("Scout"), "CancelAppointment", approved));
         Assert.True(await api.ReminderScheduled(player.PersonId, approved));
         Assert.Equal(5, (int)(await Send(scout.Client, HttpMethod.Put, $"api/ScoutAppointment/CancelAppointment?Id={approved}"))["data"]["status"]);
         Assert.False(await api.ReminderScheduled(player.PersonId, approved, expected: false));
@@ -75,6 +81,8 @@ public class ScoutFlowTests(ApiFactory api)
         var (scout, player, location) = await Setup();
         var id = api.AddAppointment(scout.Id, player.Id, location, 2, Running, 10);
         var payment = AddPayment(player, id);
+        Assert.False(await Succeeds(await api.Register("Scout"), "MatchStart", id));
+        Assert.False(api.Db(db => db.ScoutTransaction.Any(p => p.AppointmentId == id)));
 
         Assert.True((bool)(await Send(scout.Client, HttpMethod.Put, $"api/ScoutAppointment/MatchStart?Id={id}"))["success"]);
         Assert.Equal(8, api.Db(db => db.Appointment.Find(id)).Status);

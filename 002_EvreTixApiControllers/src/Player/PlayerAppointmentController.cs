@@ -1,3 +1,4 @@
+using System.Globalization;
 using MediatR;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Cors;
@@ -291,7 +292,7 @@ namespace EvreTix.Api.Controllers.Player
             }
             try
             {
-                var response = await _paypalClient.CreateOrder(price.ToString(), "USD", "INV001");
+                var response = await _paypalClient.CreateOrder(price.ToString("F2", CultureInfo.InvariantCulture), "USD", "INV001");
                 var result = await _mediator.Send(new CreatePaymentCommand
                 {
                     Action = (int)PaymentAction.Pay,
@@ -321,6 +322,7 @@ namespace EvreTix.Api.Controllers.Player
                     Status= (int)AppoinmentStatus.Waiting,
                     Token = response.id,
                     PaymentId = (long)result.Id,
+                    Wallet = resultLocationScput.PlayerAmount - price,
                 });
                 if (m.IsSuccess()&& input.UseWallet)
                 {
@@ -358,7 +360,8 @@ namespace EvreTix.Api.Controllers.Player
             var result = await _mediator.Send(new UpdateAppointmentCommand
             {
                 Status = (int)AppoinmentStatus.Canceled,
-                Id = Id
+                Id = Id,
+                PlayerId = rPlayerId
 
             });
             if (result.IsSuccess())

@@ -50,7 +50,8 @@ namespace EvreTix.Api.Controllers.Scout
         {
             var result = await _mediator.Send(new DeleteClubConnectionsCommand()
             {
-                Id = Id
+                Id = Id,
+                ScoutEntityId = rScoutId
             });
             return this.Ok(result);
         }

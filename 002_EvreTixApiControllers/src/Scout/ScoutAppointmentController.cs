@@ -47,7 +47,7 @@ namespace EvreTix.Api.Controllers.Scout
         [EnableCors("AllowOrigin")]
         public async Task<ActionResult> MatchStart([FromQuery] int Id)
         {
-            var app = await _mediator.Send(new GetMatchScoutCommand { Id = Id});
+            var app = await _mediator.Send(new GetMatchScoutCommand { ScoutId = rScoutId, Id = Id});
             if(app?.Status == (int)AppointmentStatus.WaitingToBeCompleted)
             {
                 var payment =await _mediator.Send(new GetPaymentByAppointmentCommand() { AppointmentId=Id });
@@ -94,7 +94,7 @@ namespace EvreTix.Api.Controllers.Scout
         [EnableCors("AllowOrigin")]
         public async Task<ActionResult> CancelAppointment([FromQuery] int Id)
         {
-            var result = await _mediator.Send(new UpdateAppointmentCommand { Status = (int)AppointmentStatus.Canceled, Id = Id });
+            var result = await _mediator.Send(new UpdateAppointmentCommand { Status = (int)AppointmentStatus.Canceled, Id = Id, ScoutId = rScoutId });
             if (result.IsSuccess())
             {
                 var model = (EvreTix.Core.Entities.Appointment)result.Data;
@@ -110,7 +110,7 @@ namespace EvreTix.Api.Controllers.Scout
         [EnableCors("AllowOrigin")]
         public async Task<ActionResult> AcceptAppointment([FromQuery] int Id)
         {
-            var result = await _mediator.Send(new UpdateAppointmentCommand { Status = (int)AppointmentStatus.Approved, Id = Id });
+            var result = await _mediator.Send(new UpdateAppointmentCommand { Status = (int)AppointmentStatus.Approved, Id = Id, ScoutId = rScoutId });
             if (result.IsSuccess())
             {
                 var model = (EvreTix.Core.Entities.Appointment)result.Data;

@@ -49,7 +49,7 @@ namespace EvreTix.Api.Controllers._Base
                 }
             }
         }
-        protected async Task SendMessageToPersonScadule(Guid personId, PushMessageModel pushMessageModel, Action<PushMessageModel,Device> callback)
+        protected async Task SendMessageToPersonScadule(Guid personId, PushMessageModel pushMessageModel, Func<PushMessageModel,Device,Task> callback)
         {
             if (true)
             {
@@ -62,7 +62,7 @@ namespace EvreTix.Api.Controllers._Base
                 {
                     foreach (var device in devices)
                     {
-                        callback(pushMessageModel, device);
+                        await callback(pushMessageModel, device);
                     }
                 }
             }

@@ -36,6 +36,7 @@ namespace EvreTix.Api.Controllers._Base
         protected async Task SendMessageToPlayer(long player, PushNotificationType value, string body = "", object? data = null, string errorRoute = "")
         {
             var mess = FillNotifData(value, data);
+            mess.ClientType = "Player";
             var pl = await _mediator.Send(new Application.Commands.Player.GetPlayerCommand() { PlayerId = player });
             await SendMessageToPerson(pl.PersonId, mess, errorRoute);
         }

@@ -7,7 +7,7 @@ namespace EvreTix.Application
 {
     /// <summary>
     /// Schedules pushes with Quartz, one job for each name and group. Scheduling a name again replaces
-    /// its job: callers run this in async void lambdas, where a throw would end the process.
+    /// its job.
     /// </summary>
     public class Scaduler
     {

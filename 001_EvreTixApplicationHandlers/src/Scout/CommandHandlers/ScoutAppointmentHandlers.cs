@@ -107,7 +107,7 @@ namespace EvreTix.Application.Handlers.Scout.CommandHandlers
         public async Task<AppointmentReponse> Handle(GetMatchScoutCommand request, CancellationToken cancellationToken)
         {
             var entity = (await _appointmentRepository.GetByIdAsync(request.Id));
-            if (entity is null)
+            if (entity is null || entity.ScoutId != request.ScoutId)
             {
                 return null;
             }

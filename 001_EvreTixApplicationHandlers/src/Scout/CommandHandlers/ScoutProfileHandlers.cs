@@ -80,7 +80,7 @@ namespace EvreTix.Application.Handlers.Scout.CommandHandlers
         public async Task<CommandResponse> Handle(DeleteClubConnectionsCommand request, CancellationToken cancellationToken)
         {
             var entity = await _clubConnectionsRepository.GetByIdAsync(request.Id);
-            if (entity is null)
+            if (entity is null || entity.ScoutEntityId != request.ScoutEntityId)
             {
                 return new NoAcess();
             }

@@ -17,7 +17,8 @@ namespace EvreTix.Application.Handlers.Scout.CommandHandlers
         {
 
             var response = await _appointmentRepository.GetByIdAsync(request.Id);
-            if (response is null)
+            if (response is null || response.ScoutId != (request.ScoutId ?? response.ScoutId)
+                || response.PlayerId != (request.PlayerId ?? response.PlayerId))
             {
                 return new NoAcess();
             }

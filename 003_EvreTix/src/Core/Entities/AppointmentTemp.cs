@@ -25,5 +25,9 @@ namespace EvreTix.Core.Entities
         public int Status { get; set; }
         public string Token { get; set; }
         public long PaymentId { get; set; }
+        /// <summary>
+        /// The part of the price taken from the player's wallet, given back if the payment is canceled.
+        /// </summary>
+        public double Wallet { get; set; }
     }
 }

@@ -11,10 +11,15 @@ namespace EvreTix.Application.Commands.Appointment
         public int Status { get; set; }
     }
 
+    /// <summary>
+    /// Sets the status of appointment Id; where ScoutId or PlayerId is given, only if the appointment is theirs.
+    /// </summary>
     public class UpdateAppointmentCommand : IRequest<CommandResponse>
     {
         public long Id { get; set; }
         public int Status { get; set; }
+        public long? ScoutId { get; set; }
+        public long? PlayerId { get; set; }
     }
 
     public class GetAppointmentCommand : IRequest<AppointmentReponse>

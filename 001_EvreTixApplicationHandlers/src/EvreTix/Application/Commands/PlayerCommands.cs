@@ -63,6 +63,7 @@ namespace EvreTix.Application.Commands.Player.AppointmentTemp
     {
         public string Token { get; set; }
         public long PaymentId { get; set; }
+        public double Wallet { get; set; }
     }
 }
 

@@ -40,6 +40,7 @@ namespace EvreTix.Application.Commands.Scout
     public class DeleteClubConnectionsCommand : IRequest<CommandResponse>
     {
         public long Id { get; set; }
+        public long ScoutEntityId { get; set; }
     }
 
     public class GetAllScoutTransactionScoutCommand : PagedQueryRequest, IRequest<List<Core.Entities.ScoutTransaction>>
