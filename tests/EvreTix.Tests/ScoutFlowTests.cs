@@ -84,16 +84,16 @@ public class ScoutFlowTests(ApiFactory api)
         Assert.False(await Succeeds(await api.Register("Scout"), "MatchStart", id));
         Assert.False(api.Db(db => db.ScoutTransaction.Any(p => p.AppointmentId == id)));
 
-        Assert.True((bool)(await Send(scout.Client, HttpMethod.Put, $"api/ScoutAppointment/MatchStart?Id={id}"))["success"]);
+        Assert.True(await Succeeds(scout, "MatchStart", id));
         Assert.Equal(8, api.Db(db => db.Appointment.Find(id)).Status);
         var transaction = api.Db(db => db.ScoutTransaction.Single(p => p.AppointmentId == id));
         Assert.Equal((scout.Id, payment), (transaction.ScoutId, transaction.PaymentId));
         var report = api.Db(db => db.Report.Single(p => p.AppoinmentId == id));
         Assert.Equal((1, scout.Id), (report.Status, report.ScoutId));
 
-        Assert.False((bool)(await Send(scout.Client, HttpMethod.Put, $"api/ScoutAppointment/MatchStart?Id={id}"))["success"]);
+        Assert.False(await Succeeds(scout, "MatchStart", id));
         var future = api.AddAppointment(scout.Id, player.Id, location, 2, Future);
-        Assert.False((bool)(await Send(scout.Client, HttpMethod.Put, $"api/ScoutAppointment/MatchStart?Id={future}"))["success"]);
+        Assert.False(await Succeeds(scout, "MatchStart", future));
     }
 
     [Fact]
