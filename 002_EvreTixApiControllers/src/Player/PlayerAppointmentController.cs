@@ -39,12 +39,12 @@ namespace EvreTix.Api.Controllers.Player
         [EnableCors("AllowOrigin")]
         public async Task<ActionResult> GetMatchScout([FromRoute] int id)
         {
-            var Element = await _mediator.Send(new GetAppointmentCommand
+            var appointment = await _mediator.Send(new GetAppointmentCommand
             {
                 PlayerId = rPlayerId,
                 Id = id
             }); ;
-            return Ok(Element);
+            return Ok(appointment);
         }
 
         /// <summary>
@@ -147,45 +147,45 @@ namespace EvreTix.Api.Controllers.Player
 
 
         [NonAction]
-        public async Task<double> CalculateMoney(AddAppointmentInput input, Application.Responses.LocationScoutResponse resultLocationScput)
+        public async Task<double> CalculateMoney(AddAppointmentInput input, Application.Responses.LocationScoutResponse resultLocationScout)
         {
             if (input.UseWallet==true)
             {
-                var Element = await _mediator.Send(new GetPlayerCommand
+                var player = await _mediator.Send(new GetPlayerCommand
                 {
                     PlayerId = rPlayerId
                 });
 
-                if (Element.Wallet != null && Element.Wallet > 0)
+                if (player.Wallet != null && player.Wallet > 0)
                 {
-                    if (Element.Wallet> resultLocationScput.PlayerAmount)
+                    if (player.Wallet> resultLocationScout.PlayerAmount)
                     {
                         return 0;
                     }
-                    return (resultLocationScput.PlayerAmount - (double)Element.Wallet);
+                    return (resultLocationScout.PlayerAmount - (double)player.Wallet);
                 }
             }
-           return resultLocationScput.PlayerAmount; ; ;
+           return resultLocationScout.PlayerAmount; ; ;
            
         }
         [NonAction]
-        public async Task<double> CalculateWallet( Application.Responses.LocationScoutResponse resultLocationScput)
+        public async Task<double> CalculateWallet( Application.Responses.LocationScoutResponse resultLocationScout)
         {
 
-            var Element = await _mediator.Send(new GetPlayerCommand
+            var player = await _mediator.Send(new GetPlayerCommand
             {
                 PlayerId = rPlayerId
             });
 
-            if (Element.Wallet != null && Element.Wallet >0)
+            if (player.Wallet != null && player.Wallet >0)
             {
-                if (Element.Wallet < resultLocationScput.PlayerAmount)
+                if (player.Wallet < resultLocationScout.PlayerAmount)
                 {
                     return 0;
                 }
-                return ((double)Element.Wallet - resultLocationScput.PlayerAmount );
+                return ((double)player.Wallet - resultLocationScout.PlayerAmount );
             }
-            return (Element.Wallet.GetValueOrDefault());
+            return (player.Wallet.GetValueOrDefault());
         }
         /// <summary>
         /// Add Add Appointmet
@@ -199,7 +199,7 @@ namespace EvreTix.Api.Controllers.Player
         [EnableCors("AllowOrigin")]
         public async Task<ActionResult> Post([FromBody] AddAppointmentInput input)
         {
-            var resultLocationScput = await _mediator.Send(new AvailableScoutByIdCommand
+            var resultLocationScout = await _mediator.Send(new AvailableScoutByIdCommand
             {
                 EndTime = input.EndTime,
                 StartTime = input.StartTime,
@@ -209,7 +209,7 @@ namespace EvreTix.Api.Controllers.Player
                 Time = DateOnly.FromDateTime(input.Time)
             });
 
-            if (resultLocationScput == null)
+            if (resultLocationScout == null)
             {
                 return Ok(new NoAcess() { Message = "Scout Manager is not available now" });
             }
@@ -235,7 +235,7 @@ namespace EvreTix.Api.Controllers.Player
 
 
 
-            var price =  await CalculateMoney(input,resultLocationScput);
+            var price =  await CalculateMoney(input,resultLocationScout);
             if (price == 0)
             {
                 var response = await _mediator.Send(new AddAppointmentCommand
@@ -265,7 +265,7 @@ namespace EvreTix.Api.Controllers.Player
                     var result = await _mediator.Send(new CreatePaymentCommand
                     {
                         Action = (int)PaymentAction.Pay,
-                        Amount = resultLocationScput.PlayerAmount,
+                        Amount = resultLocationScout.PlayerAmount,
                         LocationScoutId = input.LocationScoutId,
                         PersonId = rPersonId,
                         Token = "Wallet"
@@ -277,10 +277,10 @@ namespace EvreTix.Api.Controllers.Player
                         Status = PaymentStatus.Completed,
                         AppointmentId = (long)response.Id
                     });
-                    var w = await CalculateWallet(resultLocationScput);
+                    var wallet = await CalculateWallet(resultLocationScout);
                     _ = await _mediator.Send(new UpdatePlayerWalletCommand
                     {
-                        NewAmount = w,
+                        NewAmount = wallet,
                         PlayerId = rPlayerId
 
                     });
@@ -296,7 +296,7 @@ namespace EvreTix.Api.Controllers.Player
                 var result = await _mediator.Send(new CreatePaymentCommand
                 {
                     Action = (int)PaymentAction.Pay,
-                    Amount = resultLocationScput.PlayerAmount,
+                    Amount = resultLocationScout.PlayerAmount,
                     LocationScoutId = input.LocationScoutId,
                     PersonId = rPersonId,
                     Token = response.id
@@ -322,14 +322,14 @@ namespace EvreTix.Api.Controllers.Player
                     Status= (int)AppoinmentStatus.Waiting,
                     Token = response.id,
                     PaymentId = (long)result.Id,
-                    Wallet = resultLocationScput.PlayerAmount - price,
+                    Wallet = resultLocationScout.PlayerAmount - price,
                 });
                 if (m.IsSuccess()&& input.UseWallet)
                 {
-                    var w = await  CalculateWallet(resultLocationScput);
+                    var wallet = await  CalculateWallet(resultLocationScout);
                     _= await _mediator.Send(new UpdatePlayerWalletCommand
                     {
-                        NewAmount = w,
+                        NewAmount = wallet,
                         PlayerId = rPlayerId
 
                     });

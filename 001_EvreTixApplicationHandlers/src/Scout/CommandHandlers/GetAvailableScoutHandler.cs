@@ -21,7 +21,7 @@ namespace EvreTix.Application.Handlers.Scout.CommandHandlers
         {
 
            
-            var nearestLocation = (await _locationScoutRepository.GetAllSearchSalonAsync(request, request.Lat, request.Long, request.MaxDistance ?? 2000)).ToList()
+            var nearestLocation = (await _locationScoutRepository.GetAllSearchLocationScoutAsync(request, request.Lat, request.Long, request.MaxDistance ?? 2000)).ToList()
                 .Where(p => { return !p.Appointments.Any(i=> IsDateRangeOverlapping(toDatetime(DateOnly.FromDateTime(i.Time),i.StartTime) ,toDatetime(DateOnly.FromDateTime(i.Time),i.EndTime), toDatetime(request.Time,request.StartTime), toDatetime(request.Time,request.EndTime))); })
                 .Select(p =>
             {

@@ -25,10 +25,10 @@ namespace EvreTix.Application.Handlers.Scout.CommandHandlers
 
         public async Task<LocationScoutResponse> Handle(AvailableScoutByIdCommand request, CancellationToken cancellationToken)
         {
-            var scoutEntity = (await _locationScoutRepository.GetByScoutIdInclude(request.ScoutId)).Where(p => !p.Appointments.Any(i => IsDateRangeOverlapping(toDatetime(DateOnly.FromDateTime(i.Time), i.StartTime), toDatetime(DateOnly.FromDateTime(i.Time), i.EndTime), toDatetime(request.Time, request.StartTime), toDatetime(request.Time, request.EndTime)))).ToList()
+            var locationScout = (await _locationScoutRepository.GetByScoutIdInclude(request.ScoutId)).Where(p => !p.Appointments.Any(i => IsDateRangeOverlapping(toDatetime(DateOnly.FromDateTime(i.Time), i.StartTime), toDatetime(DateOnly.FromDateTime(i.Time), i.EndTime), toDatetime(request.Time, request.StartTime), toDatetime(request.Time, request.EndTime)))).ToList()
                 .OrderBy(p => p.Amount).FirstOrDefault();
 
-            return LocationScoutMapper.Mapper.Map<LocationScoutResponse>(scoutEntity);
+            return LocationScoutMapper.Mapper.Map<LocationScoutResponse>(locationScout);
 
         }
 

@@ -20,14 +20,14 @@ public class RegisterPlayerHandler: IRequestHandler<RegisterPlayerCommand, Playe
 
     public async Task<PlayerResponse> Handle(RegisterPlayerCommand request, CancellationToken cancellationToken)
     {
-        var scoutEntity = new Core.Entities.Player()
+        var playerEntity = new Core.Entities.Player()
         {
             PersonId = request.PersonId.Value,
         };
 
-        var scoutResult = await _playerRepository.AddAsync(scoutEntity);
+        var playerResult = await _playerRepository.AddAsync(playerEntity);
         
-        return PlayerMapper.Mapper.Map<PlayerResponse>(scoutResult);
+        return PlayerMapper.Mapper.Map<PlayerResponse>(playerResult);
 
     }
 }

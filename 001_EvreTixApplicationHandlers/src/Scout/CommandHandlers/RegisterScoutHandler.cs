@@ -12,9 +12,9 @@ public class RegisterScoutHandler: IRequestHandler<RegisterScoutCommand, ScoutRe
 {
     private readonly IScoutRepository _scoutRepository;
 
-    public RegisterScoutHandler(IScoutRepository salonBarberRepository)
+    public RegisterScoutHandler(IScoutRepository scoutRepository)
     {
-      _scoutRepository = salonBarberRepository;
+      _scoutRepository = scoutRepository;
     }
 
 
@@ -31,8 +31,8 @@ public class RegisterScoutHandler: IRequestHandler<RegisterScoutCommand, ScoutRe
             Accepted = false
         };
 
-        var salon = await _scoutRepository.AddAsync(scoutEntity);
+        var scout = await _scoutRepository.AddAsync(scoutEntity);
 
-        return ScoutMapper.Mapper.Map<ScoutResponse>(salon);
+        return ScoutMapper.Mapper.Map<ScoutResponse>(scout);
     }
 }

@@ -24,10 +24,10 @@ namespace EvreTix.Application.Handlers.Scout.CommandHandlers
         }
         public async Task<CommandResponse> Handle(DeleteLocationScoutCommand request, CancellationToken cancellationToken)
         {
-            var scout = (await _locationScoutRepository.GetByIdAsync(request.Id));
-            if(scout?.ScoutId  == request.ScoutId)
+            var locationScout = (await _locationScoutRepository.GetByIdAsync(request.Id));
+            if(locationScout?.ScoutId  == request.ScoutId)
             {
-                await _locationScoutRepository.DeleteAsync(scout);
+                await _locationScoutRepository.DeleteAsync(locationScout);
                 return new Success() {Success = true, Message = "" };
             }
 
@@ -72,7 +72,7 @@ namespace EvreTix.Application.Handlers.Scout.CommandHandlers
         public async Task<CommandResponse> Handle(AddLocationScoutCommand request, CancellationToken cancellationToken)
         {
 
-           var scoutEntity = new Core.Entities.LocationScout()
+           var locationScoutEntity = new Core.Entities.LocationScout()
             {
                 Lat = request.Lat,
                 Long = request.Long,
@@ -84,10 +84,10 @@ namespace EvreTix.Application.Handlers.Scout.CommandHandlers
 
             };
 
-            Core.Entities.LocationScout scoutResult = null;
+            Core.Entities.LocationScout locationScoutResult = null;
            if(!request.Id.HasValue)
             {
-              scoutResult = await _locationScoutRepository.AddAsync(scoutEntity);
+              locationScoutResult = await _locationScoutRepository.AddAsync(locationScoutEntity);
             }
            else
             {
@@ -97,17 +97,17 @@ namespace EvreTix.Application.Handlers.Scout.CommandHandlers
                     return new NoAcess();
                 }
 
-                existing.Lat = scoutEntity.Lat;
-                existing.Long = scoutEntity.Long;
-                existing.Radius = scoutEntity.Radius;
-                existing.Title = scoutEntity.Title;
-                existing.Active = scoutEntity.Active;
-                existing.Amount = scoutEntity.Amount;
+                existing.Lat = locationScoutEntity.Lat;
+                existing.Long = locationScoutEntity.Long;
+                existing.Radius = locationScoutEntity.Radius;
+                existing.Title = locationScoutEntity.Title;
+                existing.Active = locationScoutEntity.Active;
+                existing.Amount = locationScoutEntity.Amount;
                await _locationScoutRepository.UpdateAsync(existing);
-               scoutResult = existing;
+               locationScoutResult = existing;
             }
 
-            return new Success() { Data = scoutResult};
+            return new Success() { Data = locationScoutResult};
         }
     }
 }

@@ -45,7 +45,7 @@ namespace EvreTix.Core.Repositories
     {
         Task<IEnumerable<LocationScout>> GetByScoutId(long? scoutId);
         Task<IEnumerable<LocationScout>> GetByScoutIdInclude(long? scoutId);
-        Task<List<LocationScout>> GetAllSearchSalonAsync(PagedQueryRequest pagingParam, double sLatitude, double sLongitude, double MaxDistance);
+        Task<List<LocationScout>> GetAllSearchLocationScoutAsync(PagedQueryRequest pagingParam, double sLatitude, double sLongitude, double MaxDistance);
     }
 
     public interface IScoutTransactionRepository : IRepository<ScoutTransaction, long>

@@ -38,7 +38,7 @@ namespace EvreTix.infrastructure.Repository
         /// Shared query that loads each location with its scout, club connections, person and
         /// appointments for the search below.
         /// </summary>
-        private IQueryable<LocationScout> GetSearchSalonQuery()
+        private IQueryable<LocationScout> GetSearchLocationScoutQuery()
         {
             return _dbContext.LocationScout
                .Include(p => p.Scout)
@@ -48,15 +48,15 @@ namespace EvreTix.infrastructure.Repository
                .Include(p => p.Appointments);
         }
 
-        public async Task<List<LocationScout>> GetAllSearchSalonAsync(PagedQueryRequest pagingParam, double sLatitude, double sLongitude, double MaxDistance)
+        public async Task<List<LocationScout>> GetAllSearchLocationScoutAsync(PagedQueryRequest pagingParam, double sLatitude, double sLongitude, double MaxDistance)
         {
             // Every location and its includes are loaded into memory here, because Distance is a
             // method on the entity and runs only in memory.
-            var _latests = await GetSearchSalonQuery().ToListAsync();
+            var locations = await GetSearchLocationScoutQuery().ToListAsync();
             int skip = (pagingParam.Page - 1) * pagingParam.Size;
             // Inactive locations are dropped before paging, so page counts cover active ones only.
             // Ties in distance fall back to the higher Id first, which keeps page order stable.
-            var result = _latests.Where(p => p.Active == true)
+            var result = locations.Where(p => p.Active == true)
                 .OrderBy(p => p.Distance(sLatitude, sLongitude))
                 .ThenByDescending(p => p.Id)
                 .Skip(skip)
