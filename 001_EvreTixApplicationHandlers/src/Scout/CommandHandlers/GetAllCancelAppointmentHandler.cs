@@ -3,6 +3,7 @@ using EvreTix.Application.Commands.Appointment;
 using EvreTix.Application.Mapper;
 using EvreTix.Application.Responses;
 using EvreTix.Core.Entities;
+using EvreTix.Core.Enums;
 using EvreTix.Core.Repositories;
 
 namespace EvreTix.Application.Handlers.Scout.CommandHandlers
@@ -17,7 +18,7 @@ namespace EvreTix.Application.Handlers.Scout.CommandHandlers
         }
         public async Task<List<AppointmentReponse>> Handle(GetAllPlayerCanceledAppointmentCommand request, CancellationToken cancellationToken)
         {
-            var response = await _appointmentRepository.GetByPlayerIdAsync(p=>p.PlayerId==request.PlayerId && (p.Status==4 || p.Status == 5));
+            var response = await _appointmentRepository.GetByPlayerIdAsync(p=>p.PlayerId==request.PlayerId && (p.Status==(int)AppoinmentStatus.Canceled || p.Status == (int)AppointmentStatus.Canceled));
             return response.Select(p =>
             {
                 return AppointmentMapper.Mapper.Map<AppointmentReponse>(p);

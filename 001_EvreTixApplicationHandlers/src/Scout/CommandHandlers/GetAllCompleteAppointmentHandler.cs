@@ -2,6 +2,7 @@ using MediatR;
 using EvreTix.Application.Commands.Appointment;
 using EvreTix.Application.Mapper;
 using EvreTix.Application.Responses;
+using EvreTix.Core.Enums;
 using EvreTix.Core.Repositories;
 
 namespace EvreTix.Application.Handlers.Scout.CommandHandlers
@@ -16,7 +17,7 @@ namespace EvreTix.Application.Handlers.Scout.CommandHandlers
         }
         public async Task<List<AppointmentReponse>> Handle(GetAllCompleteAppointmentCommand request, CancellationToken cancellationToken)
         {
-            var response = await _appointmentRepository.GetByPlayerIdAsync(p => p.PlayerId == request.PlayerId && p.Status == 8);
+            var response = await _appointmentRepository.GetByPlayerIdAsync(p => p.PlayerId == request.PlayerId && p.Status == (int)AppointmentStatus.Completed);
             return response.Where(p => p.EndDateAndTime() <= DateTime.Now).Select(p =>
             {
                 return AppointmentMapper.Mapper.Map<AppointmentReponse>(p);

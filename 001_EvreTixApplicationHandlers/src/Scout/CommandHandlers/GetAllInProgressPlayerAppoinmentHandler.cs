@@ -3,6 +3,7 @@ using EvreTix.Application.Commands.Appointment;
 using EvreTix.Application.Mapper;
 using EvreTix.Application.Responses;
 using EvreTix.Core.Entities;
+using EvreTix.Core.Enums;
 using EvreTix.Core.Repositories;
 
 namespace EvreTix.Application.Handlers.Scout.CommandHandlers
@@ -19,7 +20,7 @@ namespace EvreTix.Application.Handlers.Scout.CommandHandlers
         public async Task<List<AppointmentReponse>> Handle(GetAllInProgressAppointmentCommand request, CancellationToken cancellationToken)
         {
             //accepted appoinments 
-            var accepted = (await _appointmentRepository.GetByPlayerIdAsync(p => p.PlayerId==request.PlayerId &&  p.Status == 2)).ToList()
+            var accepted = (await _appointmentRepository.GetByPlayerIdAsync(p => p.PlayerId==request.PlayerId &&  p.Status == (int)AppoinmentStatus.Accepted)).ToList()
                 .Where(p => p.EndDateAndTime() >= DateTime.Now)
                 .Select(p =>
             {

@@ -3,6 +3,7 @@ using EvreTix.Application.Commands.Appointment;
 using EvreTix.Application.Mapper;
 using EvreTix.Application.Responses;
 using EvreTix.Core.Entities;
+using EvreTix.Core.Enums;
 using EvreTix.Core.Repositories;
 
 namespace EvreTix.Application.Handlers.Scout.CommandHandlers
@@ -48,7 +49,7 @@ namespace EvreTix.Application.Handlers.Scout.CommandHandlers
                 Lat=request.Lat,
                 Long=request.Long,
                 LocationScoutId=request.LocationScoutId,
-                Status=1,
+                Status=(int)AppoinmentStatus.Waiting,
                 Address=request.Address,
                 Age=request.Age,
                 EndTime=request.EndTime,

@@ -9,6 +9,7 @@ using EvreTix.Application.Commands.Scout.Appointment;
 using EvreTix.Application.Mapper;
 using EvreTix.Application.Responses;
 using EvreTix.Core.Entities;
+using EvreTix.Core.Enums;
 using EvreTix.Core.Repositories;
 
 namespace EvreTix.Application.Handlers.Scout.CommandHandlers
@@ -23,7 +24,7 @@ namespace EvreTix.Application.Handlers.Scout.CommandHandlers
         }
         public async Task<List<AppointmentReponse>> Handle(GetAllScoutCanceledAppointmentCommand request, CancellationToken cancellationToken)
         {
-            var entities = (await _appointmentRepository.GetByScoutAsync(p => p.LocationScout.ScoutId == request.ScoutId && ( p.Status == 4 || p.Status == 5))).Select(p =>
+            var entities = (await _appointmentRepository.GetByScoutAsync(p => p.LocationScout.ScoutId == request.ScoutId && ( p.Status == (int)AppoinmentStatus.Canceled || p.Status == (int)AppointmentStatus.Canceled))).Select(p =>
             {
 
                 return AppointmentMapper.Mapper.Map<AppointmentReponse>(p);
@@ -42,7 +43,7 @@ namespace EvreTix.Application.Handlers.Scout.CommandHandlers
         }
         public async Task<List<AppointmentReponse>> Handle(GetAllScoutCompleteAppointmentCommand request, CancellationToken cancellationToken)
         {
-            var entities = (await _appointmentRepository.GetByScoutAsync(p => p.LocationScout.ScoutId == request.ScoutId &&  p.Status == 8)).Where(p => p.EndDateAndTime() <= DateTime.Now).Select(p =>
+            var entities = (await _appointmentRepository.GetByScoutAsync(p => p.LocationScout.ScoutId == request.ScoutId &&  p.Status == (int)AppointmentStatus.Completed)).Where(p => p.EndDateAndTime() <= DateTime.Now).Select(p =>
             {
 
                 return AppointmentMapper.Mapper.Map<AppointmentReponse>(p);
@@ -62,7 +63,7 @@ namespace EvreTix.Application.Handlers.Scout.CommandHandlers
         }
         public async Task<List<AppointmentReponse>> Handle(GetAllScoutInProgressAppointmentCommand request, CancellationToken cancellationToken)
         {
-                var entities = (await _appointmentRepository.GetByScoutAsync(p => p.LocationScout.ScoutId == request.ScoutId && p.Status == 2)).Where(p => p.EndDateAndTime() >= DateTime.Now).ToList().Select(p =>
+                var entities = (await _appointmentRepository.GetByScoutAsync(p => p.LocationScout.ScoutId == request.ScoutId && p.Status == (int)AppointmentStatus.Approved)).Where(p => p.EndDateAndTime() >= DateTime.Now).ToList().Select(p =>
                 {
 
                     return AppointmentMapper.Mapper.Map<AppointmentReponse>(p);
@@ -85,7 +86,7 @@ namespace EvreTix.Application.Handlers.Scout.CommandHandlers
         }
         public async Task<List<AppointmentReponse>> Handle(GetAllScoutWaitingAppointmentCommand request, CancellationToken cancellationToken)
         {
-            var entities = (await _appointmentRepository.GetByScoutAsync(p => p.LocationScout.ScoutId == request.ScoutId && p.Status == 1 )).Select(p =>
+            var entities = (await _appointmentRepository.GetByScoutAsync(p => p.LocationScout.ScoutId == request.ScoutId && p.Status == (int)AppoinmentStatus.Waiting )).Select(p =>
             {
 
                 return AppointmentMapper.Mapper.Map<AppointmentReponse>(p);
@@ -112,12 +113,12 @@ namespace EvreTix.Application.Handlers.Scout.CommandHandlers
                 return null;
             }
 
-            if(entity.EndDateAndTime() >= DateTime.Now && entity.StartDateAndTime() <= DateTime.Now && entity.Status == 2)
+            if(entity.EndDateAndTime() >= DateTime.Now && entity.StartDateAndTime() <= DateTime.Now && entity.Status == (int)AppointmentStatus.Approved)
             {
-                entity.Status = 7;
+                entity.Status = (int)AppointmentStatus.WaitingToBeCompleted;
             }
 
-            if(entity.EndDateAndTime() < DateTime.Now && entity.Status == 8)
+            if(entity.EndDateAndTime() < DateTime.Now && entity.Status == (int)AppointmentStatus.Completed)
             {
                 entity.Status = 9;
             }

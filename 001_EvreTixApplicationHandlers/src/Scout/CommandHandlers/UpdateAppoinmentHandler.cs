@@ -1,6 +1,7 @@
 using MediatR;
 using EvreTix.Application.Commands.Appointment;
 using EvreTix.Application.Responses;
+using EvreTix.Core.Enums;
 using EvreTix.Core.Repositories;
 
 namespace EvreTix.Application.Handlers.Scout.CommandHandlers
@@ -22,7 +23,7 @@ namespace EvreTix.Application.Handlers.Scout.CommandHandlers
             {
                 return new NoAcess();
             }
-            if (request.Status == 5 && response.Status==1)
+            if (request.Status == (int)AppointmentStatus.Canceled && response.Status==(int)AppoinmentStatus.Waiting)
             {
                 request.Status = 3;
             }
