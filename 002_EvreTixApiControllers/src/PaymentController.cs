@@ -59,13 +59,13 @@ namespace EvreTix.Api.Controllers
                 Status = AppoinmentTempStatus.Canceled,
             });
 
-            var updatePaymentRes = await _mediator.Send(new UpdatePaymentCommand()
+            await _mediator.Send(new UpdatePaymentCommand()
             {
                 Token = token,
                 Status = PaymentStatus.Canceled,
             });
 
-            var captureResponse = await _paypalClient.CaptureOrder(token);
+            await _paypalClient.CaptureOrder(token);
 
 
             return new ContentResult
@@ -140,7 +140,7 @@ namespace EvreTix.Api.Controllers
             if (response.IsSuccess())
             {
                 await new NotificationAppHandler(_mediator).SendMessageToScout(input.ScoutId, PushNotificationType.addAppointment, "");
-                var updatePaymentRes = await _mediator.Send(new UpdatePaymentCommand()
+                await _mediator.Send(new UpdatePaymentCommand()
                 {
                     Token = token,
                     Status = PaymentStatus.Success,

@@ -43,7 +43,7 @@ namespace EvreTix.Api.Controllers.Player
             {
                 PlayerId = rPlayerId,
                 Id = id
-            }); ;
+            });
             return Ok(appointment);
         }
 
@@ -165,7 +165,7 @@ namespace EvreTix.Api.Controllers.Player
                     return (resultLocationScout.PlayerAmount - (double)player.Wallet);
                 }
             }
-           return resultLocationScout.PlayerAmount; ; ;
+           return resultLocationScout.PlayerAmount;
            
         }
         [NonAction]
@@ -262,7 +262,7 @@ namespace EvreTix.Api.Controllers.Player
                 });
                 if (response.IsSuccess())
                 {
-                    var result = await _mediator.Send(new CreatePaymentCommand
+                    await _mediator.Send(new CreatePaymentCommand
                     {
                         Action = (int)PaymentAction.Pay,
                         Amount = resultLocationScout.PlayerAmount,
@@ -271,14 +271,14 @@ namespace EvreTix.Api.Controllers.Player
                         Token = "Wallet"
                     });
 
-                    var m = await _mediator.Send(new UpdatePaymentCommand
+                    await _mediator.Send(new UpdatePaymentCommand
                     {
                         Token = "Wallet",
                         Status = PaymentStatus.Completed,
                         AppointmentId = (long)response.Id
                     });
                     var wallet = await CalculateWallet(resultLocationScout);
-                    _ = await _mediator.Send(new UpdatePlayerWalletCommand
+                    await _mediator.Send(new UpdatePlayerWalletCommand
                     {
                         NewAmount = wallet,
                         PlayerId = rPlayerId
@@ -301,7 +301,7 @@ namespace EvreTix.Api.Controllers.Player
                     PersonId = rPersonId,
                     Token = response.id
                 });
-                var m = await _mediator.Send(new CreateAppointmentTempCommand
+                var appointmentTempResult = await _mediator.Send(new CreateAppointmentTempCommand
                 {
                     Address = input.Address,
                     StartTime = input.StartTime,
@@ -324,10 +324,10 @@ namespace EvreTix.Api.Controllers.Player
                     PaymentId = (long)result.Id,
                     Wallet = resultLocationScout.PlayerAmount - price,
                 });
-                if (m.IsSuccess()&& input.UseWallet)
+                if (appointmentTempResult.IsSuccess()&& input.UseWallet)
                 {
                     var wallet = await  CalculateWallet(resultLocationScout);
-                    _= await _mediator.Send(new UpdatePlayerWalletCommand
+                    await _mediator.Send(new UpdatePlayerWalletCommand
                     {
                         NewAmount = wallet,
                         PlayerId = rPlayerId

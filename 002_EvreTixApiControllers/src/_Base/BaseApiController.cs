@@ -33,37 +33,31 @@ namespace EvreTix.Api.Controllers._Base
         protected async Task SendMessageToPerson(Guid personId, PushMessageModel pushMessageModel = null,
             string errorRoute = "")
         {
-            if (true)
+            var devices = await _mediator.Send(new GetDeviceQuery()
             {
-                var devices = await _mediator.Send(new GetDeviceQuery()
-                {
-                    PersonId = personId,
-                });
+                PersonId = personId,
+            });
 
-                if (pushMessageModel != null && devices != null && devices.Any())
+            if (pushMessageModel != null && devices != null && devices.Any())
+            {
+                foreach (var device in devices)
                 {
-                    foreach (var device in devices)
-                    {
-                        PushData(pushMessageModel, device);
-                    }
+                    PushData(pushMessageModel, device);
                 }
             }
         }
         protected async Task SendMessageToPersonScadule(Guid personId, PushMessageModel pushMessageModel, Func<PushMessageModel,Device,Task> callback)
         {
-            if (true)
+            var devices = await _mediator.Send(new GetDeviceQuery()
             {
-                var devices = await _mediator.Send(new GetDeviceQuery()
-                {
-                    PersonId = personId,
-                });
+                PersonId = personId,
+            });
 
-                if (pushMessageModel != null && devices != null && devices.Any())
+            if (pushMessageModel != null && devices != null && devices.Any())
+            {
+                foreach (var device in devices)
                 {
-                    foreach (var device in devices)
-                    {
-                        await callback(pushMessageModel, device);
-                    }
+                    await callback(pushMessageModel, device);
                 }
             }
         }
