@@ -23,7 +23,7 @@ namespace EvreTix.Api.Controllers.Scout
     public class ScoutReportController : BaseScoutApiController
     {
         /// <summary>
-        /// This field is set in the constructor, and none of the actions shown here use it.
+        /// This field is set in the constructor, and none of the actions use it.
         /// </summary>
         private IEmailSender _emailSender;
         public ScoutReportController(IMediator mediator, Scaduler _scaduler, IEmailSender emailSender) : base(mediator, _scaduler) { _emailSender = emailSender; }
