@@ -61,7 +61,7 @@ namespace EvreTix.Api.Controllers
                 var deviceId = HttpContext.Request.Headers["deviceId"].ToString();
                 return deviceId.StartsWith("pwaEvreTix");
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 
             }

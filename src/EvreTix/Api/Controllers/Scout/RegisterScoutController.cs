@@ -58,7 +58,7 @@ namespace EvreTix.Api.Controllers.Scout
             {
                scout = await _mediator.Send(command);
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 await _mediator.Send(new DeletePersonCommand()
                 {
@@ -88,7 +88,7 @@ namespace EvreTix.Api.Controllers.Scout
             {
                 await SendEmail(command.Email);
             }
-            catch (Exception e)
+            catch (Exception)
             {
 
             }
